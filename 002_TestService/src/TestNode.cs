@@ -64,9 +64,8 @@ namespace TestService
                 this.isRunning = false;
 
                 this.logHelper?.WriteErrorLog(exception, "ERROR START FUNCTION : " + ApplicationEnvironment.Version);
-                // Rethrown so the service start fails visibly; "throw exception" resets the stack
-                // trace.
-                throw exception;
+                // Rethrown so the service start fails visibly, with its stack trace kept.
+                throw;
             }
         }
 
