@@ -16,15 +16,8 @@ namespace Tests
             Assert.True(notifyIcon.Visible);
             Assert.Equal(new[] { "Configuration", "Exit" }, notifyIcon.ContextMenu.MenuItems.Cast<MenuItem>().Select(menuItem => menuItem.Text));
 
-            Timer timer = new Timer { Interval = 100 };
-            timer.Tick += (sender, e) =>
-            {
-                timer.Stop();
-                notifyIcon.ContextMenu.MenuItems[1].PerformClick();
-            };
-            timer.Start();
-
             // Returns once Exit ends the program's message loop.
+            RunInMessageLoop(() => notifyIcon.ContextMenu.MenuItems[1].PerformClick());
             Application.Run(context);
 
             Assert.False(notifyIcon.Visible);
@@ -43,21 +36,28 @@ namespace Tests
             Assert.False(configurationForm.ShowMessage);
         }
 
-        /// <summary>
-        /// Sets the box and clicks the button from the dialog's own message loop.
-        /// </summary>
         private static void ShowDialogAndClick(ConfigurationForm configurationForm, bool check, string buttonName)
+        {
+            RunInMessageLoop(() =>
+            {
+                ((CheckBox)configurationForm.Controls["showMessageCheckBox"]).Checked = check;
+                ((Button)configurationForm.Controls[buttonName]).PerformClick();
+            });
+            configurationForm.ShowDialog();
+        }
+
+        /// <summary>
+        /// Runs the action once, from the message loop that the caller starts next.
+        /// </summary>
+        private static void RunInMessageLoop(System.Action action)
         {
             Timer timer = new Timer { Interval = 100 };
             timer.Tick += (sender, e) =>
             {
                 timer.Stop();
-                ((CheckBox)configurationForm.Controls["showMessageCheckBox"]).Checked = check;
-                ((Button)configurationForm.Controls[buttonName]).PerformClick();
+                action();
             };
             timer.Start();
-
-            configurationForm.ShowDialog();
         }
     }
 }
