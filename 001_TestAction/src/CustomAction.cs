@@ -50,8 +50,7 @@ namespace TestAction
             {
                 _logHelper?.WriteErrorLog(exception, "ERROR EXECUTE AFTER FIRST INSTALL ACTION");
 
-                // This is the only step that reports Failure, so only a failed first installation
-                // makes Windows Installer abort and roll back the setup.
+                // Failure makes Windows Installer abort and roll back the setup.
                 return ActionResult.Failure;
             }
 
@@ -120,6 +119,8 @@ namespace TestAction
             catch (Exception exception)
             {
                 _logHelper?.WriteErrorLog(exception, "ERROR EXECUTE AFTER UPGRADE ACTION");
+
+                return ActionResult.Failure;
             }
 
             _logHelper?.WriteLog("END EXECUTE AFTER UPGRADE ACTION : " + TestLibrary.ApplicationEnvironment.Version);

@@ -20,12 +20,12 @@ namespace TestTray
         {
             InitializeComponent();
 
-            this.Activated += Form_Activated;
+            this.Load += Form_Load;
             this.applyButton.Click += applyButton_Click;
             this.cancelButton.Click += cancelButton_Click;
         }
 
-        private void Form_Activated(object sender, EventArgs e)
+        private void Form_Load(object sender, EventArgs e)
         {
             // show message check box
             this.showMessageCheckBox.Checked = this.showMessage;

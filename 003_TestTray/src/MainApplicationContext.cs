@@ -57,7 +57,7 @@ namespace TestTray
         {
             if (this.configurationForm.ShowMessage == true)
             {
-                MessageBox.Show("Information", "Hello World",
+                MessageBox.Show("Hello World", "Information",
                 MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
             }
         }

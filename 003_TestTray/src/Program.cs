@@ -30,14 +30,16 @@ namespace TestTray
             {
                 try
                 {
-                    Process updaterProcess = Process.Start(updaterFilePath);
-                    updaterProcess.WaitForExit();
-
-                    log.WriteLog($"UPDATER PROCESS EXIT CODE : {updaterProcess.ExitCode}");
-                    
-                    if (updaterProcess.ExitCode == 0)
+                    using (Process updaterProcess = Process.Start(updaterFilePath))
                     {
-                        return;
+                        updaterProcess.WaitForExit();
+
+                        log.WriteLog($"UPDATER PROCESS EXIT CODE : {updaterProcess.ExitCode}");
+                    
+                        if (updaterProcess.ExitCode == 0)
+                        {
+                            return;
+                        }
                     }
                 }
                 catch { }
